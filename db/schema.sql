@@ -12,6 +12,6 @@ create table if not exists SYS_usermenu (USER_ID varchar(20), MENU_ID varchar(50
 insert ignore into POS_storedat values ('S01', '台北店'), ('S02', '台中店');
 insert ignore into SYS_voidtype values (0, '否'), (1, '是');
 insert ignore into SYS_user values ('store01', '王小明', 'S01', ''), ('hq01', '陳大華', '', 'HQ'), ('guest01', '林小美', 'S02', '');
-insert ignore into SYS_usermenu values ('store01', 'ECR_PosPWSetup'), ('hq01', 'ECR_PosPWSetup');
+insert ignore into SYS_usermenu values ('store01', 'ECR_PosPWSetup'), ('hq01', 'ECR_PosPWSetup'), ('guest01', 'MainPage');
 insert ignore into POS_passwd values ('seed-1', 'S01', '1001', '1234', '收銀一', 0, '王小明', '2026-01-05'),
     ('seed-2', 'S02', '2001', '5678', '收銀二', 1, '陳大華', '2026-01-05');

@@ -7,11 +7,11 @@ import urllib.request
 
 
 class Browser:
-    def __init__(self, user):
+    def __init__(self, user, menu='ECR_PosPWSetup'):
         self.opener = urllib.request.build_opener(urllib.request.HTTPCookieProcessor())
         self.open('MainPage.aspx')
         self.click(None, txtUserId=user)
-        self.open('ECR_PosPWSetup.aspx?Sel=ECR_PosPWSetup')
+        self.open('ECR_PosPWSetup.aspx?Sel=' + menu)
 
     def open(self, path, data=None):
         url = urllib.parse.urljoin(os.environ.get('SITE_URL', 'http://127.0.0.1:8080/'), path)
@@ -45,7 +45,7 @@ def test_list_by_store_with_names_marks_and_highlight():
 
 
 def test_user_without_the_menu_is_sent_back():
-    assert Browser('guest01').url.endswith('/MainPage.aspx?Sel=ECR_PosPWSetup')
+    assert Browser('guest01', 'MainPage').url.endswith('/MainPage.aspx?Sel=ECR_PosPWSetup')
 
 
 def test_add_with_validation_and_duplicate():

@@ -99,7 +99,7 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
         mainlib.mainfunc mainObj = new mainlib.mainfunc();
         if (!Page.IsPostBack)
         {
-            if (mainObj.CheckUserMenu(Session["LoginUserId"].ToString(), Request.QueryString["Sel"]) == 0)
+            if (mainObj.CheckUserMenu(Session["LoginUserId"].ToString(), "ECR_PosPWSetup") == 0)
             {
                 Response.Redirect("MainPage.aspx?Sel=ECR_PosPWSetup");
                 return;
