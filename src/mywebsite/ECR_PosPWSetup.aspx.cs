@@ -154,12 +154,12 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
         #region -- HtmlDataCellPrepared --
 
         mainlib.mainfunc mainObj = new mainlib.mainfunc();
-        ASPxGridView grid3 = sender as ASPxGridView;
-        if (grid3 != null)
+        ASPxGridView grid = sender as ASPxGridView;
+        if (grid != null)
         {            
             if (e.DataColumn.FieldName == "comcode")
             {
-                ASPxLabel default_qty_1 = grid3.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labNO_STORE") as ASPxLabel;
+                ASPxLabel labNO_STORE = grid.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labNO_STORE") as ASPxLabel;
 
                 dblib.cPOS_NM_STORE cPOS_NM_STORE_ = new dblib.cPOS_NM_STORE();
                 cPOS_NM_STORE_.MsgId = "";
@@ -167,9 +167,9 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
                 cPOS_NM_STORE_.NM_STORE = "";
                 cPOS_NM_STORE_.KEY_TEXT = "";
                 cPOS_NM_STORE_ = mainObj.GetPOS_NM_STORE(cPOS_NM_STORE_);
-                default_qty_1.Text = cPOS_NM_STORE_.NM_STORE;
+                labNO_STORE.Text = cPOS_NM_STORE_.NM_STORE;
 
-                ASPxComboBox cb = FindControl<ASPxComboBox>(grid3, "cbNO_STORE");
+                ASPxComboBox cb = FindControl<ASPxComboBox>(grid, "cbNO_STORE");
                 if (cb != null)
                 {
                     if (cb.Items.Count == 1)
@@ -203,17 +203,17 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
 
             if (e.DataColumn.FieldName == "VOID_CODE")
             {
-                ASPxLabel default_qty_1 = grid3.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labVOID_CODE") as ASPxLabel;
+                ASPxLabel labVOID_CODE = grid.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labVOID_CODE") as ASPxLabel;
                 int booltype = Convert.ToInt32(e.CellValue.ToString());
                 if (booltype == 0)
                 {
-                    default_qty_1.Text = "否";
-                    default_qty_1.ForeColor = Color.Black;
+                    labVOID_CODE.Text = "否";
+                    labVOID_CODE.ForeColor = Color.Black;
                 }
                 else
                 {
-                    default_qty_1.Text = "是";
-                    default_qty_1.ForeColor = Color.Red;
+                    labVOID_CODE.Text = "是";
+                    labVOID_CODE.ForeColor = Color.Red;
                 }
             }
         }     
@@ -378,23 +378,23 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
             if (dvSource.Count > 0)
             {
                 DataTable dt = dvSource.ToTable();
-                string Column_1 = string.Empty;               
-                string Column_2 = string.Empty;
+                string strNO_STORE = string.Empty;               
+                string strNM_STORE = string.Empty;
                 foreach (DataRow row in dt.Rows)
                 {
                     foreach (DataColumn column in dt.Columns)
                     {
                         if (column.ColumnName == "NO_STORE")
                         {
-                            Column_1 = (row[column]).ToString();
+                            strNO_STORE = (row[column]).ToString();
                         }                      
                         else if (column.ColumnName == "NM_STORE")
                         {
-                            Column_2 = (row[column]).ToString();
+                            strNM_STORE = (row[column]).ToString();
                         }                      
                     }
 
-                    e.AddValue(string.Format("{0}-{1}", Column_1, Column_2), "", string.Format("[comcode] = '{0}'", Column_1)); 
+                    e.AddValue(string.Format("{0}-{1}", strNO_STORE, strNM_STORE), "", string.Format("[comcode] = '{0}'", strNO_STORE)); 
                 }
             }
         }
