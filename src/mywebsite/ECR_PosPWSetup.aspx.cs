@@ -33,12 +33,12 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
     private string COSNT_L2 = "2";
     private string COSNT_L3 = "3";
 
-    protected new ASP.global_asax ApplicationInstance
+    protected ASP.global_asax ApplicationInstance
     {
         get { return (ASP.global_asax)this.Context.ApplicationInstance; }
     }
 
-    protected new System.Web.Profile.DefaultProfile Profile
+    protected System.Web.Profile.DefaultProfile Profile
     {
         get { return (System.Web.Profile.DefaultProfile)this.Context.Profile; }
     }
@@ -109,8 +109,7 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
         }
 
         #region   -- 限制使用者只能查詢自己門市資料 --           
-        string strNO_STORE = "";
-        strNO_STORE = mainObj.GetUserNO_STORE(Session["LoginUserId"].ToString());
+        string strNO_STORE = mainObj.GetUserNO_STORE(Session["LoginUserId"].ToString());
         if (strNO_STORE.Length > 0)
         {            
                 edsPOS_storedat.WhereParameters.Clear();
@@ -182,21 +181,16 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
                         {
                             string value_str = cb.Items[i].Value.ToString();
 
-                            bool RowStop = false;
                             if (value_str.Equals(mainObj.ISDBNULLT(e.CellValue.ToString())))
                             {
                                 cb.SelectedIndex = i;
-                                RowStop = true;
-                            }
-                            if (RowStop == true)
-                            {
                                 break;
                             }
                         }
                     }
                     if (!ASPxGridView1.IsNewRowEditing)
                     {
-                        ((WebControl)cb).Enabled = false;
+                        cb.Enabled = false;
                     }
                 }
             }
@@ -268,7 +262,7 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
         bool RowError = false;  //false =無錯誤
         string errorStr = string.Empty;
 
-        ASPxGridView grid = (ASPxGridView)(sender);
+        ASPxGridView grid = (ASPxGridView)sender;
         if (mainObj.ISDBNULLT(e.NewValues["USER_ID"]).Length == 0)
         {
             this.AddError(e.Errors, grid.Columns["USER_ID"], "請輸入 帳號");
@@ -284,11 +278,10 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
         }  
         else if (grid.IsNewRowEditing)
         {
-            dblib.cPOS_passwd cPOS_passwd_ = new dblib.cPOS_passwd();
             GridViewDataColumn boundColumn3 = (GridViewDataColumn)grid.Columns["comcode"];
             ASPxComboBox cb = grid.FindEditRowCellTemplateControl(boundColumn3, "cbNO_STORE") as ASPxComboBox;           
             e.NewValues["comcode"] = cb.SelectedItem.Value.ToString();
-            cPOS_passwd_ = mainObj.GetPOS_PASSWD(mainObj.ISDBNULLT(e.NewValues["USER_ID"]), mainObj.ISDBNULLT(e.NewValues["comcode"]));
+            dblib.cPOS_passwd cPOS_passwd_ = mainObj.GetPOS_PASSWD(mainObj.ISDBNULLT(e.NewValues["USER_ID"]), mainObj.ISDBNULLT(e.NewValues["comcode"]));
 
             if (cPOS_passwd_.comcode.Length > 0)
             {
@@ -370,10 +363,9 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
         {
             e.Values.Clear();
             e.AddShowAll();
-            DataView dvSource = new DataView();
             SqlDataSource1.SelectCommand = "select NO_STORE,NM_STORE from dbo.POS_storedat order by NO_STORE";
             SqlDataSource1.SelectParameters.Clear();
-            dvSource = (DataView)SqlDataSource1.Select(DataSourceSelectArguments.Empty);
+            DataView dvSource = (DataView)SqlDataSource1.Select(DataSourceSelectArguments.Empty);
 
             if (dvSource.Count > 0)
             {
