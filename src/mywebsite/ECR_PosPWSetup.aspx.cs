@@ -199,7 +199,7 @@ public class ECR_PosPWSetup : System.Web.UI.Page, System.Web.SessionState.IRequi
             {
                 ASPxLabel labVOID_CODE = grid.FindRowCellTemplateControl(e.VisibleIndex, e.DataColumn, "labVOID_CODE") as ASPxLabel;
                 int booltype = Convert.ToInt32(e.CellValue.ToString());
-                if (booltype == 0)
+                if (booltype == COSNT_USED)
                 {
                     labVOID_CODE.Text = "否";
                     labVOID_CODE.ForeColor = Color.Black;
